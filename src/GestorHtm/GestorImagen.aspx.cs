@@ -308,7 +308,7 @@ namespace GestorHtm
             if (direccionNodo() != null)
             {
                 {
-                    string corta = direccionNodo().Substring(0, direccionNodo().IndexOf(NombreNodo()));
+                    string corta = direccionNodo().Substring(0, direccionNodo().LastIndexOf(NombreNodo()));
                     if ((NombreNodo().IndexOf(".jpeg") != -1 || NombreNodo().IndexOf(".gif") != -1 || NombreNodo().IndexOf(".jpg") != -1 || NombreNodo().IndexOf(".bmp") != -1 || NombreNodo().IndexOf(".png") != -1))
                     {
                         System.IO.File.Move(Server.MapPath("~/") + direccionNodo(), Server.MapPath("~/") + corta+ TextBox4.Text);

@@ -363,7 +363,7 @@ public class GestorSonidos : System.Web.UI.Page
     {
         if (direccionNodo() != null)
         {
-            string dirrecionsinNombre = direccionNodo().Substring(0, direccionNodo().IndexOf(NombreNodo()));
+            string dirrecionsinNombre = direccionNodo().Substring(0, direccionNodo().LastIndexOf(NombreNodo()));
             if (NombreNodo().IndexOf(".ogg") != -1 || NombreNodo().IndexOf(".mp3") != -1 || NombreNodo().IndexOf(".wma") != -1 || NombreNodo().IndexOf(".ac3") != -1)
             {
                 System.IO.File.Move(Server.MapPath("~/") + direccionNodo(), RutaDentroDeSonidos(Server.MapPath("~/") + dirrecionsinNombre + TextBox4.Text));
