@@ -229,7 +229,7 @@ public partial class Default : System.Web.UI.Page
 
                         string archivosubido = Path.Combine(ruta, archivo.GetName());
 
-                        if (convertirInforme(Server.MapPath("~/HTMTemp"), archivo.GetNameWithoutExtension()))
+                        if (convertirInforme(Server.MapPath("~/HTMTemp"), archivo.GetNameWithoutExtension(), archivo.GetExtension()))
                         {
 
 
@@ -392,6 +392,7 @@ public partial class Default : System.Web.UI.Page
     {
         String directorio = "";
         string[] files = System.IO.Directory.GetFiles(ruta);
+        Array.Sort(files);
         foreach (string file in files)
         {
             directorio = file.Substring(ruta.Length+1);
@@ -402,7 +403,7 @@ public partial class Default : System.Web.UI.Page
 
     }
 
-    protected bool convertirInforme(string ruta, string archivo)
+    protected bool convertirInforme(string ruta, string archivo, string extension)
     {
         Label1.Text = "";
 
@@ -416,7 +417,7 @@ public partial class Default : System.Web.UI.Page
             {
                 int returnCode;
 
-                returnCode = db.OpenDoc(Path.Combine(ruta, archivo+".doc"));
+                returnCode = db.OpenDoc(Path.Combine(ruta, archivo+extension));
 
                 if (returnCode == 0)
                 {
@@ -568,7 +569,7 @@ public partial class Default : System.Web.UI.Page
             {
                 RadEditor1.Content = RadEditor1.Content + file.ToString();
 
-                int inicio = file.LastIndexOf("\\");
+                int inicio = file.LastIndexOf(Path.DirectorySeparatorChar);
 
                 RadEditor1.Content = RadEditor1.Content+inicio+"/n";
 
@@ -640,7 +641,7 @@ public partial class Default : System.Web.UI.Page
                         string[] files = Directory.GetFiles(Server.MapPath("~/HTMTemp/"));
                         foreach (string file3 in files)
                         {
-                            int inicio = file3.LastIndexOf("\\");
+                            int inicio = file3.LastIndexOf(Path.DirectorySeparatorChar);
 
                             string nr = file3.Substring(inicio);
 
@@ -712,7 +713,7 @@ public partial class Default : System.Web.UI.Page
                             string[] files = Directory.GetFiles(Server.MapPath("~/HTMTemp/"));
                         foreach (string file3 in files)
                         {
-                            int inicio = file3.LastIndexOf("\\");
+                            int inicio = file3.LastIndexOf(Path.DirectorySeparatorChar);
 
                             string nr = file3.Substring(inicio);
 
