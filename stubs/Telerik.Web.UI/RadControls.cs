@@ -43,9 +43,10 @@ namespace Telerik.Web.UI
             {
                 UploadedFileCollection archivos = new UploadedFileCollection();
                 HttpFileCollection enviados = Page.Request.Files;
+                string[] nombres = enviados.AllKeys;
                 for (int i = 0; i < enviados.Count; i++)
                 {
-                    if (enviados.AllKeys[i] == UniqueID && enviados[i].FileName != "")
+                    if (nombres[i] == UniqueID && enviados[i].FileName != "")
                     {
                         archivos.Add(new UploadedFile(enviados[i]));
                     }

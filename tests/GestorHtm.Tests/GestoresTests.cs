@@ -7,11 +7,11 @@ namespace GestorHtm.Tests;
 [Collection("sitio")]
 public class GestoresTests
 {
-    public static readonly TheoryData<string, string, string, string> Paginas = new()
+    public static readonly TheoryData<string, string, string> Paginas = new()
     {
-        { "/GestorHtm/GestorImagen.aspx", "Imagenes", "a.png", "b.mp3" },
-        { "/GestorHtm/GestorSonidos.aspx", "Sonidos", "a.ogg", "b.jpg" },
-        { "/GestorHtm/GestorVideos.aspx", "Videos", "a.m4v", "b.mp3" },
+        { "/GestorHtm/GestorImagen.aspx", "Imagenes", "a.png" },
+        { "/GestorHtm/GestorSonidos.aspx", "Sonidos", "a.ogg" },
+        { "/GestorHtm/GestorVideos.aspx", "Videos", "a.m4v" },
     };
 
     private readonly Sitio sitio;
@@ -23,7 +23,9 @@ public class GestoresTests
     }
 
     [Theory]
-    [MemberData(nameof(Paginas))]
+    [InlineData("/GestorHtm/GestorImagen.aspx", "Imagenes", "a.png", "b.mp3")]
+    [InlineData("/GestorHtm/GestorSonidos.aspx", "Sonidos", "a.ogg", "b.jpg")]
+    [InlineData("/GestorHtm/GestorVideos.aspx", "Videos", "a.m4v", "b.mp3")]
     public void OpensTheTreeOfItsFolderWithItsOwnFileTypes(string pagina, string carpeta, string medio, string otro)
     {
         sitio.Crear(carpeta + "/" + medio);
@@ -79,7 +81,7 @@ public class GestoresTests
 
     [Theory]
     [MemberData(nameof(Paginas))]
-    public void APathOutsideItsFolderDeletesNothing(string pagina, string carpeta, string medio, string otro)
+    public void APathOutsideItsFolderDeletesNothing(string pagina, string carpeta, string medio)
     {
         sitio.Crear("Widgets/" + medio);
 
@@ -123,7 +125,7 @@ public class GestoresTests
 
     [Theory]
     [MemberData(nameof(Paginas))]
-    public void RenamesANestedFolderWhereItIs(string pagina, string carpeta, string medio, string otro)
+    public void RenamesANestedFolderWhereItIs(string pagina, string carpeta, string medio)
     {
         sitio.Crear(carpeta + "/fotos/fotos/" + medio);
 

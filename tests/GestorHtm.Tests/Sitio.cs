@@ -59,7 +59,7 @@ public sealed class Sitio : IDisposable
                     break;
                 }
             }
-            catch (AggregateException) when (DateTime.Now < limite && !servidor.HasExited)
+            catch (AggregateException)
             {
             }
             if (DateTime.Now > limite || servidor.HasExited)
