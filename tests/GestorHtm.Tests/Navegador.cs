@@ -40,7 +40,7 @@ public sealed class Navegador
             bool enviado = tipo is "text" or "hidden" or "password" || (tipo is "checkbox" or "radio" && atributos.Contains("checked="));
             if (Atributo(atributos, "name") is string nombre && !atributos.Contains("disabled=") && (enviado || campo.Groups[2].Success))
             {
-                string valor = campo.Groups[2].Success ? Regex.Replace(WebUtility.HtmlDecode(campo.Groups[3].Value), "^\r?\n", "") : Atributo(atributos, "value") ?? "";
+                string valor = campo.Groups[2].Success ? Contenido(campo.Groups[3].Value) : Atributo(atributos, "value") ?? "";
                 campos.Add(new KeyValuePair<string, string>(nombre, valor));
             }
         }
@@ -108,7 +108,13 @@ public sealed class Navegador
         }
         string resto = Html.Substring(elemento.Index + elemento.Length);
         string texto = resto.Substring(0, resto.IndexOf("</" + elemento.Groups[1].Value + ">"));
-        return Regex.Replace(WebUtility.HtmlDecode(texto), "^\r?\n", "");
+        return Contenido(texto);
+    }
+
+    /// <summary>Decoded text, without the line break that follows a text area's opening tag.</summary>
+    private static string Contenido(string html)
+    {
+        return Regex.Replace(WebUtility.HtmlDecode(html), "^\r?\n", "");
     }
 
     /// <summary>The values of the nodes of a tree, in the order shown.</summary>
