@@ -22,10 +22,9 @@
     <form id="form1" runat="server">
         <h1>Editor de páginas</h1>
         <div id="subirDIV" runat="server">
-            <p>Página comprimida (nombre.zip con nombre.htm y nombre_archivos/) o documento Word (.doc, .docx):</p>
             <telerik:RadAsyncUpload ID="RadAsyncUpload1" runat="server" TargetFolder="~/" />
-            <asp:RadioButton ID="RadioButton7" runat="server" GroupName="word" Text="Documento Word" />
-            <asp:RadioButton ID="RadioButton8" runat="server" GroupName="archivos" Text="Mover la carpeta nombre_archivos al guardar" />
+            <asp:RadioButton ID="RadioButton8" runat="server" GroupName="documento" Text="Página comprimida (nombre.zip con nombre.htm y nombre_archivos/)" Checked="true" />
+            <asp:RadioButton ID="RadioButton7" runat="server" GroupName="documento" Text="Documento Word (.doc, .docx)" />
             <telerik:RadButton ID="RadButton1" runat="server" Text="Cargar" OnClick="RadButton1_Click" />
             <asp:Label ID="Label1" runat="server" />
         </div>

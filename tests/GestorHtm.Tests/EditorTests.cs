@@ -22,17 +22,17 @@ public class EditorTests
         sitio.Vaciar();
     }
 
-    /// <summary>informe.zip as a browser saves a page: informe.htm in Windows-1252, and informe_archivos/.</summary>
-    private static byte[] Zip()
+    /// <summary>nombre.zip as a browser saves a page: nombre.htm in Windows-1252, and nombre_archivos/.</summary>
+    internal static byte[] Zip(string nombre = "informe")
     {
         MemoryStream datos = new MemoryStream();
         using (ZipArchive zip = new ZipArchive(datos, ZipArchiveMode.Create))
         {
-            using (Stream htm = zip.CreateEntry("informe.htm").Open())
+            using (Stream htm = zip.CreateEntry(nombre + ".htm").Open())
             {
-                htm.Write(Encoding.GetEncoding(1252).GetBytes("<p>canción del año</p><img src=\"informe_archivos/foto.jpg\">"));
+                htm.Write(Encoding.GetEncoding(1252).GetBytes("<p>canción del año</p><img src=\"" + nombre + "_archivos/foto.jpg\">"));
             }
-            using (Stream foto = zip.CreateEntry("informe_archivos/foto.jpg").Open())
+            using (Stream foto = zip.CreateEntry(nombre + "_archivos/foto.jpg").Open())
             {
                 foto.Write(Encoding.ASCII.GetBytes("foto"));
             }
@@ -40,14 +40,9 @@ public class EditorTests
         return datos.ToArray();
     }
 
-    private Navegador Cargar(bool moverArchivos = false)
+    private Navegador Cargar()
     {
-        Navegador navegador = new Navegador(sitio, Pagina).Adjuntar("RadAsyncUpload1", "informe.zip", Zip());
-        if (moverArchivos)
-        {
-            navegador.Poner("archivos", "RadioButton8");
-        }
-        return navegador.Pulsar("RadButton1");
+        return new Navegador(sitio, Pagina).Adjuntar("RadAsyncUpload1", "informe.zip", Zip()).Pulsar("RadButton1");
     }
 
     [Fact]
@@ -109,17 +104,14 @@ public class EditorTests
         Assert.False(navegador.Existe("RadEditor1"));
     }
 
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void SavesTheEditedPageOnTheServer(bool moverArchivos)
+    [Fact]
+    public void SavesTheEditedPageOnTheServer()
     {
-        Navegador navegador = Cargar(moverArchivos).Poner("RadEditor1", "<p>editado</p>").Pulsar("RadButton3");
+        Navegador navegador = Cargar().Poner("RadEditor1", "<p>editado</p>").Pulsar("RadButton3");
 
         Assert.Contains("alert('El htm se guardado correctamente en el servidor')", navegador.Html);
         Assert.Equal("<p>editado</p>", File.ReadAllText(sitio.Ruta("PáginasUSER/informe/informe.htm")));
-        Assert.Equal(moverArchivos, File.Exists(sitio.Ruta("PáginasUSER/informe/informe_archivos/foto.jpg")));
-        Assert.Equal(!moverArchivos, File.Exists(sitio.Ruta("PáginasUSER/informe/informe.zip")));
+        Assert.True(File.Exists(sitio.Ruta("PáginasUSER/informe/informe_archivos/foto.jpg")));
         Assert.Contains("/PáginasUSER/informe/informe.htm", new Navegador(sitio, "/GestorHtm/Delete.aspx").Nodos("RadTreeView1"));
     }
 

@@ -37,7 +37,7 @@ public class WordTests
     [InlineData("informe.docx", "docx:MS Word 2007 XML")]
     public void LoadsAWordDocumentAndSavesItWithItsPicture(string archivo, string filtro)
     {
-        Navegador navegador = new Navegador(sitio, "/Default.aspx").Poner("word", "RadioButton7")
+        Navegador navegador = new Navegador(sitio, "/Default.aspx").Poner("documento", "RadioButton7")
             .Adjuntar("RadAsyncUpload1", archivo, Documento(filtro)).Pulsar("RadButton1");
 
         Assert.Contains("canción del año", navegador.Texto("RadEditor1"));
@@ -50,9 +50,29 @@ public class WordTests
     }
 
     [Fact]
+    public void OnOneOpeningOfThePageAZipThenAWordDocumentThenAZipAreLoadedAndSaved()
+    {
+        Navegador navegador = new Navegador(sitio, "/Default.aspx").Adjuntar("RadAsyncUpload1", "informe.zip", EditorTests.Zip())
+            .Pulsar("RadButton1").Pulsar("RadButton3");
+        Assert.True(File.Exists(sitio.Ruta("PáginasUSER/informe/informe_archivos/foto.jpg")));
+
+        navegador.Pulsar("RadButton2").Poner("documento", "RadioButton7")
+            .Adjuntar("RadAsyncUpload1", "memoria.doc", Documento("doc:MS Word 97")).Pulsar("RadButton1").Pulsar("RadButton3");
+        Assert.Contains("alert('El htm se guardado correctamente en el servidor')", navegador.Html);
+        Assert.Contains("canción del año", File.ReadAllText(sitio.Ruta("PáginasUSER/memoria/memoria.htm"), Encoding.UTF8));
+        Assert.Single(Directory.GetFiles(sitio.Ruta("PáginasUSER/memoria"), "memoria_html_*"));
+
+        navegador.Pulsar("RadButton2").Poner("documento", "RadioButton8")
+            .Adjuntar("RadAsyncUpload1", "otra.zip", EditorTests.Zip("otra")).Pulsar("RadButton1");
+        Assert.Equal("<p>canción del año</p><img src=\"otra_archivos/foto.jpg\">", navegador.Texto("RadEditor1"));
+        navegador.Pulsar("RadButton3");
+        Assert.True(File.Exists(sitio.Ruta("PáginasUSER/otra/otra_archivos/foto.jpg")));
+    }
+
+    [Fact]
     public void AFileThatIsNotAWordDocumentGivesTheAlert()
     {
-        Navegador navegador = new Navegador(sitio, "/Default.aspx").Poner("word", "RadioButton7")
+        Navegador navegador = new Navegador(sitio, "/Default.aspx").Poner("documento", "RadioButton7")
             .Adjuntar("RadAsyncUpload1", "informe.zip", Encoding.ASCII.GetBytes("zip")).Pulsar("RadButton1");
 
         Assert.Contains("alert('El explorador de archivos no selecionado ningun elemento o el elemento es de una extension incorrecta, por favor añada un elemento con extensión .doc')", navegador.Html);
