@@ -234,7 +234,7 @@ public partial class Default : System.Web.UI.Page
 
 
 
-                            File.Delete(Server.MapPath("~/")+ nombre(ruta));
+                            File.Delete(Server.MapPath("~/")+ archivo.GetName());
 
                             Label2.Text = archivo.GetName();
 
@@ -290,29 +290,34 @@ public partial class Default : System.Web.UI.Page
                         archivo.SaveAs(Path.Combine(ruta, archivo.GetName()), true);
 
                         string archivosubido = Path.Combine(ruta, archivo.GetName());
+                        string recursos = archivo.GetNameWithoutExtension() + "_archivos/";
 
                         using (ZipFile zip = ZipFile.Read(archivosubido))
                         {
                             foreach (ZipEntry entrada in zip)
                             {
                                 if (!DentroDeCarpeta(Server.MapPath(RadAsyncUpload1.TargetFolder) + "/HTMTemp", entrada.FileName) ||
-                                    !DentroDeCarpeta(Server.MapPath(RadAsyncUpload1.TargetFolder), entrada.FileName))
+                                    !DentroDeCarpeta(Server.MapPath(RadAsyncUpload1.TargetFolder), entrada.FileName) ||
+                                    (entrada.FileName != archivo.GetNameWithoutExtension() + ".htm" && !entrada.FileName.StartsWith(recursos)))
                                 {
                                     continue;
                                 }
                                 entrada.Extract(Server.MapPath(RadAsyncUpload1.TargetFolder) + "/HTMTemp", ExtractExistingFileAction.OverwriteSilently);
-                                entrada.Extract(Server.MapPath(RadAsyncUpload1.TargetFolder), ExtractExistingFileAction.OverwriteSilently);
+                                if (entrada.FileName.StartsWith(recursos))
+                                {
+                                    entrada.Extract(Server.MapPath(RadAsyncUpload1.TargetFolder), ExtractExistingFileAction.OverwriteSilently);
+                                }
                             }
                         }
                         
 
-                        File.Delete(Server.MapPath("~/")+nombre(ruta));
+                        File.Delete(Server.MapPath("~/")+archivo.GetName());
 
-                        Label2.Text = nombre(ruta);
+                        Label2.Text = archivo.GetName();
 
-                        int xx = nombre(ruta).Length - 4;
+                        int xx = archivo.GetName().Length - 4;
 
-                        Label3.Text = nombre(ruta).Substring(0, xx);
+                        Label3.Text = archivo.GetName().Substring(0, xx);
 
                         try
                         {
@@ -587,7 +592,7 @@ public partial class Default : System.Web.UI.Page
 
                 string d = Server.MapPath("~/") + nr;
 
-                File.Copy(file, d);
+                File.Copy(file, d, true);
             }
         }
     }
@@ -611,6 +616,10 @@ public partial class Default : System.Web.UI.Page
 
                 Response.Write("<script language=javascript>alert('Primero elige una ruta');</script>");
 
+            }
+            else if (!DentroDeCarpeta(Environment.GetFolderPath(Environment.SpecialFolder.Personal), Path.GetFullPath(TextBox3.Text + "/" + archivo2)))
+            {
+                Response.Write("<script language=javascript>alert('La ruta local debe estar dentro de " + Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "');</script>");
             }
             else
             {

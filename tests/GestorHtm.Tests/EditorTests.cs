@@ -22,7 +22,7 @@ public class EditorTests
         sitio.Vaciar();
     }
 
-    /// <summary>nombre.zip as a browser saves a page: nombre.htm in Windows-1252, and nombre_archivos/.</summary>
+    /// <summary>nombre.zip as a browser saves a page: nombre.htm in Windows-1252, and nombre_archivos/; and a note beside them.</summary>
     internal static byte[] Zip(string nombre = "informe")
     {
         MemoryStream datos = new MemoryStream();
@@ -35,6 +35,10 @@ public class EditorTests
             using (Stream foto = zip.CreateEntry(nombre + "_archivos/foto.jpg").Open())
             {
                 foto.Write(Encoding.ASCII.GetBytes("foto"));
+            }
+            using (Stream nota = zip.CreateEntry("leeme.txt").Open())
+            {
+                nota.Write(Encoding.ASCII.GetBytes("nota"));
             }
         }
         return datos.ToArray();
@@ -72,13 +76,17 @@ public class EditorTests
     [Fact]
     public void LoadsAZippedPageIntoTheEditor()
     {
-        Navegador navegador = Cargar();
+        Navegador navegador = new Navegador(sitio, Pagina);
+        sitio.Crear("HTMTemp/zeta.doc");
+        navegador.Adjuntar("RadAsyncUpload1", "informe.zip", Zip()).Pulsar("RadButton1");
 
         Assert.Equal("<p>canción del año</p><img src=\"informe_archivos/foto.jpg\">", navegador.Texto("RadEditor1"));
         Assert.Equal("informe.zip", navegador.Texto("Label2"));
         Assert.Equal("informe", navegador.Texto("Label3"));
         Assert.False(navegador.Existe("RadButton1"));
         Assert.True(File.Exists(sitio.Ruta("informe_archivos/foto.jpg")));
+        Assert.False(File.Exists(sitio.Ruta("leeme.txt")));
+        Assert.False(File.Exists(sitio.Ruta("informe.htm")));
     }
 
     [Fact]
@@ -118,11 +126,15 @@ public class EditorTests
     [Fact]
     public void SavesTheEditedPageInALocalFolder()
     {
-        string carpeta = Path.Combine(Path.GetTempPath(), "local-" + Guid.NewGuid().ToString("N"));
+        string carpeta = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "local-" + Guid.NewGuid().ToString("N"));
         Navegador navegador = Cargar();
 
         navegador.Poner("guardar", "RadioButton9").Pulsar(null).Pulsar("RadButton3");
         Assert.Contains("alert('Primero elige una ruta')", navegador.Html);
+
+        navegador.Poner("TextBox3", sitio.Ruta("local")).Pulsar("RadButton3");
+        Assert.Contains("alert('La ruta local debe estar dentro de " + Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + "')", navegador.Html);
+        Assert.False(Directory.Exists(sitio.Ruta("local")));
 
         navegador.Poner("TextBox3", carpeta).Poner("RadEditor1", "<p>local</p>").Pulsar("RadButton3");
         Assert.Equal("<p>local</p>", File.ReadAllText(Path.Combine(carpeta, "informe/informe.htm")));
