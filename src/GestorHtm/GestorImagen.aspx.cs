@@ -89,6 +89,7 @@ namespace GestorHtm
                 {
                     try
                     {
+                        if (!IsSupportedFileType(file.GetName())) throw new UnauthorizedAccessException();
                         file.SaveAs(Path.Combine(_path, file.GetName()), true);
                         TextBox1.Text = TextBox1.Text + "\n Se ha subido correctamente el sonido "+ file.GetName() + " al servidor en la carpeta " + direccionNodo() + ".";
                     }
@@ -193,6 +194,7 @@ namespace GestorHtm
                 {
                     try
                     {
+                        if (!System.IO.File.Exists(RutaEnImagenes(Label7.Text))) throw new FileNotFoundException();
                         System.IO.File.Delete(RutaEnImagenes(Label7.Text));
                         TextBox1.Text = TextBox1.Text+"\n Se ha borrado correctamente el sonido " + Label7.Text + ".";
                     }
@@ -307,18 +309,26 @@ namespace GestorHtm
         {
             if (direccionNodo() != null)
             {
+                try
                 {
                     string corta = direccionNodo().Substring(0, direccionNodo().LastIndexOf(NombreNodo()));
                     if ((NombreNodo().IndexOf(".jpeg") != -1 || NombreNodo().IndexOf(".gif") != -1 || NombreNodo().IndexOf(".jpg") != -1 || NombreNodo().IndexOf(".bmp") != -1 || NombreNodo().IndexOf(".png") != -1))
                     {
-                        System.IO.File.Move(Server.MapPath("~/") + direccionNodo(), Server.MapPath("~/") + corta+ TextBox4.Text);
-                        TextBox1.Text = TextBox1.Text + "\nSe ha renombrado el sonido " + NombreNodo() + " a " + TextBox4.Text;
+                        if (IsSupportedFileType(TextBox4.Text))
+                        {
+                            System.IO.File.Move(Server.MapPath("~/") + direccionNodo(), RutaEnImagenes(corta + TextBox4.Text));
+                            TextBox1.Text = TextBox1.Text + "\nSe ha renombrado el sonido " + NombreNodo() + " a " + TextBox4.Text;
+                        }
+                        else
+                        {
+                            Response.Write("<script language=javascript>alert('Las extensiones permitidas son .gif, .jpeg, .jpg, .png y .bmp');</script>");
+                        }
                     }
                     else
                     {
                         if (TextBox4.Text.IndexOf(".") == -1)
                         {
-                            System.IO.Directory.Move(Server.MapPath("~/") + direccionNodo(), Server.MapPath("~/") + corta+ TextBox4.Text);
+                            System.IO.Directory.Move(Server.MapPath("~/") + direccionNodo(), RutaEnImagenes(corta + TextBox4.Text));
                             TextBox1.Text = TextBox1.Text + "\nSe ha renombrado la carpeta " + NombreNodo() + " a " + TextBox4.Text;
                         }
                         else
@@ -326,6 +336,10 @@ namespace GestorHtm
                             Response.Write("<script language=javascript>alert('Las extensiones permitidas son .gif, .jpeg, .jpg, .png y .bmp');</script>");
                         }
                     }
+                }
+                catch
+                {
+                    TextBox1.Text = TextBox1.Text + "\nNo se podido renombrar " + NombreNodo() + " a " + TextBox4.Text + ".";
                 }
                 Label7.Text = "Aqui aparecera la selecionada ruta";
                 TextBox3.Text = "";
@@ -338,9 +352,9 @@ namespace GestorHtm
 
         //FUNCIONES PESTAÑA INTERCAMBIO ARCHIVOS FTP
 
-        public static string Ser;
-        public static string Usr;
-        public static string Ctr;
+        public string Ser { get { return (string)Session["GestorImagen.Ser"]; } set { Session["GestorImagen.Ser"] = value; } }
+        public string Usr { get { return (string)Session["GestorImagen.Usr"]; } set { Session["GestorImagen.Usr"] = value; } }
+        public string Ctr { get { return (string)Session["GestorImagen.Ctr"]; } set { Session["GestorImagen.Ctr"] = value; } }
 
         protected void RadButton4_Click(object sender, EventArgs e) // Conectar ftp
         {
@@ -373,6 +387,7 @@ namespace GestorHtm
                     _path.Add(names);
                     names = reader.ReadLine();
                 }
+                response.Close();
                 CargartreeviewFTP(RadTreeView2.Nodes, _path, Ser, Ser.Length);
                 RadTextBox1.ReadOnly = true;
                 RadTextBox2.ReadOnly = true;
@@ -451,6 +466,7 @@ namespace GestorHtm
                     _path.Add(names);
                     names = reader.ReadLine();
                 }
+                response.Close();
                 return _path;
             }
             catch
@@ -496,7 +512,7 @@ namespace GestorHtm
              
             if (Label14.Text != "Marque la casilla" && Label13.Text != " Seleciona el archivo de la lista a subir")
             {
-                if (Label13.Text.IndexOf(".gif") != -1 || Label13.Text.IndexOf(".jpg") != -1 || Label13.Text.IndexOf(".jpeg") != -1 || Label13.Text.IndexOf(".bmp") != -1 || Label13.Text.IndexOf(".png") != -1)
+                if (IsSupportedFileType(Label13.Text))
                 {
                     int libre = Label13.Text.LastIndexOf("/");
                     string ruta = Label13.Text.Substring(0, libre+1);
@@ -507,6 +523,7 @@ namespace GestorHtm
                         try
                         {
                             TextBox1.Text = TextBox1.Text + "\n" + Server.MapPath("~") + direccionNodo() +"/"+ nomlt;
+                            if (!IsSupportedFileType(RadTextBox6.Text)) throw new UnauthorizedAccessException();
                             string url = "ftp://" + Ser + Label13.Text;
                             
                             Uri u = new Uri(url);
@@ -523,21 +540,22 @@ namespace GestorHtm
                             request.Proxy = null;
                             request.UsePassive = false;
 
-                            FtpWebResponse response = (FtpWebResponse)request.GetResponse();
-                            Stream responseStream = response.GetResponseStream();
-
-                            FileStream writeStream = new FileStream(Server.MapPath("~") + direccionNodo() +"/"+ RadTextBox6.Text, FileMode.Create);
-                            int Length = 2048;
-                            Byte[] buffer = new Byte[Length];
-                            int antes = responseStream.Read(buffer, 0, Length);
-                            while (antes > 0)
+                            using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
+                            using (Stream responseStream = response.GetResponseStream())
+                            using (FileStream writeStream = new FileStream(RutaEnImagenes(direccionNodo() + "/" + RadTextBox6.Text), FileMode.Create))
                             {
+                                int Length = 2048;
+                                Byte[] buffer = new Byte[Length];
+                                int antes = responseStream.Read(buffer, 0, Length);
+                                while (antes > 0)
+                                {
 
-                                writeStream.Write(buffer, 0, antes);
-                                antes = responseStream.Read(buffer, 0, Length);
+                                    writeStream.Write(buffer, 0, antes);
+                                    antes = responseStream.Read(buffer, 0, Length);
+                                }
+                                writeStream.Close();
+                                response.Close();
                             }
-                            writeStream.Close();
-                            response.Close();
                             RadTreeView1.Nodes.Clear();
                             PopulateTreeViewFromDirectory(RadTreeView1.Nodes, Server.MapPath("~/Imagenes"), "/Imagenes");
                             TextBox1.Text = TextBox1.Text +"\n Se descargado correctamente el sonido "+ nomlt + " al servidor en la carpeta " + direccionNodo()+ "  y se ha renombrando a"+ RadTextBox6.Text + ".";
@@ -570,21 +588,22 @@ namespace GestorHtm
                             request.Proxy = null;
                             request.UsePassive = false;
 
-                            FtpWebResponse response = (FtpWebResponse)request.GetResponse();
-                            Stream responseStream = response.GetResponseStream();
-
-                            FileStream writeStream = new FileStream(Server.MapPath("~")  + direccionNodo() +"/"+ nomlt, FileMode.Create);
-                            int Length = 2048;
-                            Byte[] buffer = new Byte[Length];
-                            int antes = responseStream.Read(buffer, 0, Length);
-                            while (antes > 0)
+                            using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
+                            using (Stream responseStream = response.GetResponseStream())
+                            using (FileStream writeStream = new FileStream(RutaEnImagenes(direccionNodo() + "/" + nomlt), FileMode.Create))
                             {
+                                int Length = 2048;
+                                Byte[] buffer = new Byte[Length];
+                                int antes = responseStream.Read(buffer, 0, Length);
+                                while (antes > 0)
+                                {
 
-                                writeStream.Write(buffer, 0, antes);
-                                antes = responseStream.Read(buffer, 0, Length);
+                                    writeStream.Write(buffer, 0, antes);
+                                    antes = responseStream.Read(buffer, 0, Length);
+                                }
+                                writeStream.Close();
+                                response.Close();
                             }
-                            writeStream.Close();
-                            response.Close();
                             RadTreeView1.Nodes.Clear();
                             PopulateTreeViewFromDirectory(RadTreeView1.Nodes, Server.MapPath("~/Imagenes"), "/Imagenes");
                             TextBox1.Text = TextBox1.Text +"\n Se descargado correctamente el sonido "+ nomlt + " al servidor en la carpeta " + direccionNodo() + ".";

@@ -16,9 +16,9 @@ namespace GestorHtm
 public class GestorSonidos : System.Web.UI.Page
 {
     private CacheItemRemovedCallback callBack;
-    public static string Ser;
-    public static string Usr;
-    public static string Ctr;
+    public string Ser { get { return (string)Session["GestorSonidos.Ser"]; } set { Session["GestorSonidos.Ser"] = value; } }
+    public string Usr { get { return (string)Session["GestorSonidos.Usr"]; } set { Session["GestorSonidos.Usr"] = value; } }
+    public string Ctr { get { return (string)Session["GestorSonidos.Ctr"]; } set { Session["GestorSonidos.Ctr"] = value; } }
     protected global::Telerik.Web.UI.RadStyleSheetManager RadStyleSheetManager1;
     protected global::System.Web.UI.HtmlControls.HtmlForm form1;
     protected global::Telerik.Web.UI.RadScriptManager RadScriptManager1;
@@ -140,6 +140,7 @@ public class GestorSonidos : System.Web.UI.Page
                 {
                     try
                     {
+                        if (!IsSupportedFileType(file.GetName())) throw new UnauthorizedAccessException();
                         file.SaveAs(System.IO.Path.Combine(origen, file.GetName()), true);
                         TextBox1.Text = TextBox1.Text + "\n Se ha subido correctamente el sonido " + file.GetName() + " al servidor en la carpeta " + direccionNodo()+".";
                     }
@@ -251,6 +252,7 @@ public class GestorSonidos : System.Web.UI.Page
             {
                 try
                 {
+                    if (!System.IO.File.Exists(RutaDentroDeSonidos(Server.MapPath("~/") + Label7.Text))) throw new System.IO.FileNotFoundException();
                     System.IO.File.Delete(RutaDentroDeSonidos(Server.MapPath("~/") + Label7.Text));
                     TextBox1.Text = TextBox1.Text + "\n Se ha borrado correctamente el sonido " + Label7.Text + ".";
 
@@ -363,23 +365,37 @@ public class GestorSonidos : System.Web.UI.Page
     {
         if (direccionNodo() != null)
         {
-            string dirrecionsinNombre = direccionNodo().Substring(0, direccionNodo().LastIndexOf(NombreNodo()));
-            if (NombreNodo().IndexOf(".ogg") != -1 || NombreNodo().IndexOf(".mp3") != -1 || NombreNodo().IndexOf(".wma") != -1 || NombreNodo().IndexOf(".ac3") != -1)
+            try
             {
-                System.IO.File.Move(Server.MapPath("~/") + direccionNodo(), RutaDentroDeSonidos(Server.MapPath("~/") + dirrecionsinNombre + TextBox4.Text));
-                TextBox1.Text = TextBox1.Text + "\nSe ha renombrado el sonido " + NombreNodo() + " a " + TextBox4.Text;
-            }
-            else
-            {
-                if (TextBox4.Text.IndexOf(".") == -1)
+                string dirrecionsinNombre = direccionNodo().Substring(0, direccionNodo().LastIndexOf(NombreNodo()));
+                if (NombreNodo().IndexOf(".ogg") != -1 || NombreNodo().IndexOf(".mp3") != -1 || NombreNodo().IndexOf(".wma") != -1 || NombreNodo().IndexOf(".ac3") != -1)
                 {
-                    System.IO.Directory.Move(Server.MapPath("~/") + direccionNodo(), RutaDentroDeSonidos(Server.MapPath("~/") + dirrecionsinNombre + TextBox4.Text));
-                    TextBox1.Text = TextBox1.Text + "\nSe ha renombrado la carpeta " + NombreNodo() + " a " + TextBox4.Text;
+                    if (IsSupportedFileType(TextBox4.Text))
+                    {
+                        System.IO.File.Move(Server.MapPath("~/") + direccionNodo(), RutaDentroDeSonidos(Server.MapPath("~/") + dirrecionsinNombre + TextBox4.Text));
+                        TextBox1.Text = TextBox1.Text + "\nSe ha renombrado el sonido " + NombreNodo() + " a " + TextBox4.Text;
+                    }
+                    else
+                    {
+                        Response.Write("<script language=javascript>alert('Las extensiones permitidas son .mp3, .ogg, .wma y .ac3');</script>");
+                    }
                 }
                 else
                 {
-                    Response.Write("<script language=javascript>alert('Las extensiones permitidas son .mp3, .ogg, .wma y .ac3');</script>");
+                    if (TextBox4.Text.IndexOf(".") == -1)
+                    {
+                        System.IO.Directory.Move(Server.MapPath("~/") + direccionNodo(), RutaDentroDeSonidos(Server.MapPath("~/") + dirrecionsinNombre + TextBox4.Text));
+                        TextBox1.Text = TextBox1.Text + "\nSe ha renombrado la carpeta " + NombreNodo() + " a " + TextBox4.Text;
+                    }
+                    else
+                    {
+                        Response.Write("<script language=javascript>alert('Las extensiones permitidas son .mp3, .ogg, .wma y .ac3');</script>");
+                    }
                 }
+            }
+            catch
+            {
+                TextBox1.Text = TextBox1.Text + "\nNo se podido renombrar " + NombreNodo() + " a " + TextBox4.Text + ".";
             }
             Label7.Text = "Aqui aparecera la selecionada ruta";
             TextBox3.Text = "";
@@ -418,6 +434,7 @@ public class GestorSonidos : System.Web.UI.Page
                 arr.Add(line);
                 line = reader.ReadLine();
             }
+            response.Close();
 
             CargartreeviewFTP(RadTreeView2.Nodes, arr,Ser,Ser.Length);
             RadTextBox1.ReadOnly = true;
@@ -491,6 +508,7 @@ public class GestorSonidos : System.Web.UI.Page
                  arr.Add(line);
                  line = reader.ReadLine();
              }             
+             response.Close();
              return arr;
          }
          catch{
@@ -533,7 +551,7 @@ public class GestorSonidos : System.Web.UI.Page
          Label14.Text = TextBox6.Text;
          if (Label14.Text != "Marque la casilla" && Label13.Text != " Seleciona el archivo de la lista a subir")
          {
-             if (Label13.Text.IndexOf(".mp3") != -1 || Label13.Text.IndexOf(".wma") != -1 || Label13.Text.IndexOf(".ogg") != -1 || Label13.Text.IndexOf(".ac3") != -1)
+             if (IsSupportedFileType(Label13.Text))
              {
                  int indice =Label13.Text.LastIndexOf("/");
                  String direccion = Label13.Text.Substring(0, ((int)indice+1));
@@ -543,6 +561,7 @@ public class GestorSonidos : System.Web.UI.Page
                      try
                      {
                          TextBox1.Text = TextBox1.Text + "\n" + Server.MapPath("~") + direccionNodo() + "/" + file;
+                         if (!IsSupportedFileType(RadTextBox6.Text)) throw new UnauthorizedAccessException();
                          string ftpfullpath = "ftp://" +Ser+ Label13.Text;
                          Uri uri = new Uri(ftpfullpath);
                          if (uri.Scheme != Uri.UriSchemeFtp)
@@ -554,19 +573,21 @@ public class GestorSonidos : System.Web.UI.Page
                          ftp.UseBinary = true;
                          ftp.Proxy = null;
                          ftp.UsePassive = false;
-                         System.Net.FtpWebResponse response = (System.Net.FtpWebResponse)ftp.GetResponse();
-                         System.IO.Stream responseStream = response.GetResponseStream();
-                         System.IO.FileStream fs = new System.IO.FileStream(Server.MapPath("~") + direccionNodo() + "/" + RadTextBox6.Text, System.IO.FileMode.Create);
-                         int buffer_size = 2048;
-                         byte[] buffer = new byte[buffer_size];
-                         int read_byte_count = responseStream.Read(buffer, 0, buffer_size);
-                         while (read_byte_count > 0)
+                         using (System.Net.FtpWebResponse response = (System.Net.FtpWebResponse)ftp.GetResponse())
+                         using (System.IO.Stream responseStream = response.GetResponseStream())
+                         using (System.IO.FileStream fs = new System.IO.FileStream(RutaDentroDeSonidos(Server.MapPath("~") + direccionNodo() + "/" + RadTextBox6.Text), System.IO.FileMode.Create))
                          {
-                             fs.Write(buffer, 0, read_byte_count);
-                             read_byte_count = responseStream.Read(buffer, 0, buffer_size);
+                             int buffer_size = 2048;
+                             byte[] buffer = new byte[buffer_size];
+                             int read_byte_count = responseStream.Read(buffer, 0, buffer_size);
+                             while (read_byte_count > 0)
+                             {
+                                 fs.Write(buffer, 0, read_byte_count);
+                                 read_byte_count = responseStream.Read(buffer, 0, buffer_size);
+                             }
+                             fs.Close();
+                             response.Close();
                          }
-                         fs.Close();
-                         response.Close();
                          RadTreeView1.Nodes.Clear();
                          PopulateTreeViewFromDirectory(RadTreeView1.Nodes, Server.MapPath("~/Sonidos"), "/Sonidos");
                          TextBox1.Text = TextBox1.Text + "\n Se descargado correctamente el sonido " + file + " al servidor en la carpeta " + direccionNodo() + "  y se ha renombrando a" + RadTextBox6.Text + ".";
@@ -590,19 +611,21 @@ public class GestorSonidos : System.Web.UI.Page
                         ftp.UseBinary = true;
                         ftp.Proxy = null;
                         ftp.UsePassive = false;
-                        System.Net.FtpWebResponse response = (System.Net.FtpWebResponse)ftp.GetResponse();
-                        System.IO.Stream responseStream = response.GetResponseStream();
-                        System.IO.FileStream fs = new System.IO.FileStream(Server.MapPath("~") + direccionNodo() + "/" + file, System.IO.FileMode.Create);
-                        int buffer_size = 2048;
-                        byte[] buffer = new byte[buffer_size];
-                        int read_byte_count = responseStream.Read(buffer, 0, buffer_size);
-                        while (read_byte_count > 0)
+                        using (System.Net.FtpWebResponse response = (System.Net.FtpWebResponse)ftp.GetResponse())
+                        using (System.IO.Stream responseStream = response.GetResponseStream())
+                        using (System.IO.FileStream fs = new System.IO.FileStream(RutaDentroDeSonidos(Server.MapPath("~") + direccionNodo() + "/" + file), System.IO.FileMode.Create))
                         {
-                            fs.Write(buffer, 0, read_byte_count);
-                            read_byte_count = responseStream.Read(buffer, 0, buffer_size);
+                            int buffer_size = 2048;
+                            byte[] buffer = new byte[buffer_size];
+                            int read_byte_count = responseStream.Read(buffer, 0, buffer_size);
+                            while (read_byte_count > 0)
+                            {
+                                fs.Write(buffer, 0, read_byte_count);
+                                read_byte_count = responseStream.Read(buffer, 0, buffer_size);
+                            }
+                            fs.Close();
+                            response.Close();
                         }
-                        fs.Close();
-                        response.Close();
                         RadTreeView1.Nodes.Clear();
                         PopulateTreeViewFromDirectory(RadTreeView1.Nodes,Server.MapPath("~/Sonidos"), "/Sonidos");
                         TextBox1.Text = TextBox1.Text + "\n Se descargado correctamente el sonido " + file + " al servidor en la carpeta " + direccionNodo() + ".";

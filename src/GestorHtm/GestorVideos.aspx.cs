@@ -16,7 +16,9 @@ namespace GestorHtm
 {
     public partial class GestorVideos : System.Web.UI.Page
     {
-        public static string Ser, Usr, Ctr;
+        public string Ser { get { return (string)Session["GestorVideos.Ser"]; } set { Session["GestorVideos.Ser"] = value; } }
+        public string Usr { get { return (string)Session["GestorVideos.Usr"]; } set { Session["GestorVideos.Usr"] = value; } }
+        public string Ctr { get { return (string)Session["GestorVideos.Ctr"]; } set { Session["GestorVideos.Ctr"] = value; } }
 
         private CacheItemRemovedCallback callBack;
 
@@ -104,6 +106,7 @@ namespace GestorHtm
                 {
                     try
                     {
+                        if (!IsSupportedFileType(file.GetName())) throw new UnauthorizedAccessException();
                         file.SaveAs(System.IO.Path.Combine(direccion, file.GetName()), true);
                         TextBox1.Text = TextBox1.Text + "\n Se ha subido correctamente el video " + file.GetName() + " al servidor en la carpeta " + direccionNodo() + ".";
                     }
@@ -233,6 +236,7 @@ namespace GestorHtm
                         {
                             throw new UnauthorizedAccessException();
                         }
+                        if (!File.Exists(Server.MapPath("~/") + Label7.Text)) throw new FileNotFoundException();
                         File.Delete(Server.MapPath("~/") + Label7.Text);
                         TextBox1.Text = TextBox1.Text + "\n Se ha borrado correctamente el video " + Label7.Text + ".";
                     }
@@ -295,6 +299,7 @@ namespace GestorHtm
             {
                 try
                 {
+                    if (!RutaDentroDeVideos(Server.MapPath("~/Videos/") + TextBox3.Text)) throw new UnauthorizedAccessException();
                     Directory.CreateDirectory(Server.MapPath("~/Videos/") + TextBox3.Text);
                     TextBox1.Text = TextBox1.Text + "\nSe ha creardo la carpeta " + TextBox3.Text + " en la raíz.";
                 }
@@ -310,6 +315,7 @@ namespace GestorHtm
                 {
                     try
                     {
+                        if (!RutaDentroDeVideos(Server.MapPath("~/") + direccionNodo() + "/" + TextBox3.Text)) throw new UnauthorizedAccessException();
                         Directory.CreateDirectory(Server.MapPath("~/") + direccionNodo() + "/" + TextBox3.Text);
                         TextBox1.Text = TextBox1.Text + "\nSe ha creado la carpeta " + TextBox3.Text + " dentro de la carpeta " + direccionNodo();
                     }
@@ -345,27 +351,45 @@ namespace GestorHtm
         {
             if (direccionNodo() != null)
             {
-                String ruta = direccionNodo().Substring(0, direccionNodo().LastIndexOf(NombreNodo()));
-                if ((NombreNodo().IndexOf(".m4v") != -1) || (NombreNodo().IndexOf(".mp4") != -1) || (NombreNodo().IndexOf(".avi") != -1) || (NombreNodo().IndexOf(".wna") != -1))
+                try
                 {
-                    File.Move(Server.MapPath("~/") + direccionNodo(), Server.MapPath("~/") + ruta + TextBox4.Text);
-                    TextBox1.Text = TextBox1.Text + "\nSe ha renombrado el video " + NombreNodo() + " a " + TextBox4.Text;
-
-                }
-                else
-                {
-                    if (TextBox4.Text.IndexOf(".") == -1)
+                    String ruta = direccionNodo().Substring(0, direccionNodo().LastIndexOf(NombreNodo()));
+                    if (!RutaDentroDeVideos(Server.MapPath("~/") + ruta + TextBox4.Text))
                     {
-                        Directory.Move(Server.MapPath("~/") + direccionNodo(), Server.MapPath("~/") + ruta + TextBox4.Text);
-                        TextBox1.Text = TextBox1.Text + "\nSe ha renombrado la carpeta " + NombreNodo() + " a " + TextBox4.Text;
+                        throw new UnauthorizedAccessException();
+                    }
+                    if ((NombreNodo().IndexOf(".m4v") != -1) || (NombreNodo().IndexOf(".mp4") != -1) || (NombreNodo().IndexOf(".avi") != -1) || (NombreNodo().IndexOf(".wna") != -1))
+                    {
+                        if (IsSupportedFileType(TextBox4.Text))
+                        {
+                            File.Move(Server.MapPath("~/") + direccionNodo(), Server.MapPath("~/") + ruta + TextBox4.Text);
+                            TextBox1.Text = TextBox1.Text + "\nSe ha renombrado el video " + NombreNodo() + " a " + TextBox4.Text;
+                        }
+                        else
+                        {
+                            Response.Write("<script language=javascript>alert('Las extensiones permitidas son .mp4, .m4v, .avi y .wna');</script>");
+                        }
+
                     }
                     else
                     {
-                        Response.Write("<script language=javascript>alert('Las extensiones permitidas son .mp4, .m4v, .avi y .wna');</script>");
+                        if (TextBox4.Text.IndexOf(".") == -1)
+                        {
+                            Directory.Move(Server.MapPath("~/") + direccionNodo(), Server.MapPath("~/") + ruta + TextBox4.Text);
+                            TextBox1.Text = TextBox1.Text + "\nSe ha renombrado la carpeta " + NombreNodo() + " a " + TextBox4.Text;
+                        }
+                        else
+                        {
+                            Response.Write("<script language=javascript>alert('Las extensiones permitidas son .mp4, .m4v, .avi y .wna');</script>");
+
+                        }
+
 
                     }
-
-
+                }
+                catch
+                {
+                    TextBox1.Text = TextBox1.Text + "\nNo se podido renombrar " + NombreNodo() + " a " + TextBox4.Text + ".";
                 }
                 Label7.Text = "Aqui aparecera la selecionada ruta";
                 TextBox3.Text = "";
@@ -407,6 +431,7 @@ namespace GestorHtm
                     ArrayFTP.Add(linea);
                     linea = redflujo.ReadLine();
                 }
+                req.Close();
 
 
                 CargartreeviewFTP(RadTreeView2.Nodes, ArrayFTP, Ser, Ser.Length);
@@ -498,6 +523,7 @@ namespace GestorHtm
                     ArrayFTP.Add(linea);
                     linea = redflujo.ReadLine();
                 }
+                req.Close();
 
 
 
@@ -564,7 +590,7 @@ namespace GestorHtm
             Label14.Text = TextBox6.Text;
             if (Label14.Text != "Marque la casilla" && Label13.Text != " Seleciona el archivo de la lista a subir")
             {
-                if ((Label13.Text.IndexOf(".m4v") != -1) || (Label13.Text.IndexOf(".mp4") != -1) || (Label13.Text.IndexOf(".avi") != -1) || (Label13.Text.IndexOf(".wna") != -1))
+                if (IsSupportedFileType(Label13.Text))
                 {
                     int ultimobarra = Label13.Text.LastIndexOf("/");
                     string carpeta = Label13.Text.Substring(0, ultimobarra + 1);
@@ -574,6 +600,10 @@ namespace GestorHtm
                         try
                         {
                             TextBox1.Text = TextBox1.Text + "\n" + Server.MapPath("~") + direccionNodo() + "/" + arhivo;
+                            if (!IsSupportedFileType(RadTextBox6.Text) || !RutaDentroDeVideos(Server.MapPath("~") + direccionNodo() + "/" + RadTextBox6.Text))
+                            {
+                                throw new UnauthorizedAccessException();
+                            }
 
                             string sentencia = "ftp://" + Ser + Label13.Text;
                             Uri uri = new Uri(sentencia);
@@ -608,21 +638,23 @@ namespace GestorHtm
                             reqFTP.UsePassive = false;
                             // Retrieve the response from the FTP request and catch the stream
                             // containing the response into a responseReader.
-                            FtpWebResponse reqWEB = (FtpWebResponse)reqFTP.GetResponse();
-                            Stream InputStream = reqWEB.GetResponseStream();
-                            FileStream OutputStream = new FileStream(Server.MapPath("~") + direccionNodo() + "/" + RadTextBox6.Text, FileMode.Create);
-                            int readCount;
-
-                            int bufferSize = 2048;
-                            byte[] buffer = new byte[bufferSize];
-                            readCount = InputStream.Read(buffer, 0, bufferSize);
-                            while (readCount > 0)
+                            using (FtpWebResponse reqWEB = (FtpWebResponse)reqFTP.GetResponse())
+                            using (Stream InputStream = reqWEB.GetResponseStream())
+                            using (FileStream OutputStream = new FileStream(Server.MapPath("~") + direccionNodo() + "/" + RadTextBox6.Text, FileMode.Create))
                             {
-                                OutputStream.Write(buffer, 0, readCount);
+                                int readCount;
+
+                                int bufferSize = 2048;
+                                byte[] buffer = new byte[bufferSize];
                                 readCount = InputStream.Read(buffer, 0, bufferSize);
+                                while (readCount > 0)
+                                {
+                                    OutputStream.Write(buffer, 0, readCount);
+                                    readCount = InputStream.Read(buffer, 0, bufferSize);
+                                }
+                                OutputStream.Close();
+                                reqWEB.Close();
                             }
-                            OutputStream.Close();
-                            reqWEB.Close();
 
                             RadTreeView1.Nodes.Clear();
                             PopulateTreeViewFromDirectory(RadTreeView1.Nodes, Server.MapPath("~/Videos"), "/Videos");
@@ -643,6 +675,10 @@ namespace GestorHtm
                         try
                         {
                             TextBox1.Text = TextBox1.Text + "\n" + Server.MapPath("~") + direccionNodo() + "/" + arhivo;
+                            if (!RutaDentroDeVideos(Server.MapPath("~") + direccionNodo() + "/" + arhivo))
+                            {
+                                throw new UnauthorizedAccessException();
+                            }
 
                             Uri uri = new Uri(sentencia);
                             if (uri.Scheme != Uri.UriSchemeFtp)
@@ -677,21 +713,23 @@ namespace GestorHtm
                             reqFTP.UsePassive = false;
                             // Retrieve the response from the FTP request and catch the stream
                             // containing the response into a responseReader.
-                            FtpWebResponse reqWEB = (FtpWebResponse)reqFTP.GetResponse();
-                            Stream InputStream = reqWEB.GetResponseStream();
-                            FileStream OutputStream = new FileStream(Server.MapPath("~") + direccionNodo() + "/" + arhivo, FileMode.Create);
-                            int readCount;
-
-                            int bufferSize = 2048;
-                            byte[] buffer = new byte[bufferSize];
-                            readCount = InputStream.Read(buffer, 0, bufferSize);
-                            while (readCount > 0)
+                            using (FtpWebResponse reqWEB = (FtpWebResponse)reqFTP.GetResponse())
+                            using (Stream InputStream = reqWEB.GetResponseStream())
+                            using (FileStream OutputStream = new FileStream(Server.MapPath("~") + direccionNodo() + "/" + arhivo, FileMode.Create))
                             {
-                                OutputStream.Write(buffer, 0, readCount);
+                                int readCount;
+
+                                int bufferSize = 2048;
+                                byte[] buffer = new byte[bufferSize];
                                 readCount = InputStream.Read(buffer, 0, bufferSize);
+                                while (readCount > 0)
+                                {
+                                    OutputStream.Write(buffer, 0, readCount);
+                                    readCount = InputStream.Read(buffer, 0, bufferSize);
+                                }
+                                OutputStream.Close();
+                                reqWEB.Close();
                             }
-                            OutputStream.Close();
-                            reqWEB.Close();
 
                             RadTreeView1.Nodes.Clear();
                             PopulateTreeViewFromDirectory(RadTreeView1.Nodes, Server.MapPath("~/Videos"), "/Videos");

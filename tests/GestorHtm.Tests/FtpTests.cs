@@ -129,6 +129,27 @@ public sealed class FtpTests : IDisposable
         navegador.Marcar("RadTreeView1", "/Sonidos/musica").Poner("TextBox6", "/Sonidos/musica").Poner("RadTextBox5", "/fotos/a.mp3")
             .Poner("nombre", "RadioButton3").Poner("RadTextBox6", "b.mp3").Pulsar("RadButton7");
         Assert.Equal("sonido", File.ReadAllText(sitio.Ruta("Sonidos/musica/b.mp3")));
+
+        navegador.Marcar("RadTreeView1", "/Sonidos/musica").Poner("TextBox6", "/Sonidos/musica").Poner("RadTextBox5", "/fotos/a.mp3")
+            .Poner("nombre", "RadioButton3").Poner("RadTextBox6", "b.txt").Pulsar("RadButton7");
+        Assert.False(File.Exists(sitio.Ruta("Sonidos/musica/b.txt")));
+        Assert.EndsWith("No se  podido subir el sonido a.mp3 al servidor en la carpeta /Sonidos/musica.", navegador.Texto("TextBox1"));
+    }
+
+    [Theory]
+    [InlineData("/GestorHtm/GestorImagen.aspx", "Imagenes", "a.jpg")]
+    [InlineData("/GestorHtm/GestorSonidos.aspx", "Sonidos", "a.mp3")]
+    [InlineData("/GestorHtm/GestorVideos.aspx", "Videos", "a.mp4")]
+    public void EachUserDownloadsWithTheirOwnConnection(string pagina, string carpeta, string medio)
+    {
+        Remoto("fotos/" + medio, "remoto");
+        Directory.CreateDirectory(sitio.Ruta(carpeta + "/fotos"));
+        Navegador uno = Conectar(pagina);
+        Conectar(pagina, "otra");
+
+        uno.Marcar("RadTreeView1", "/" + carpeta + "/fotos").Poner("TextBox6", "/" + carpeta + "/fotos").Poner("RadTextBox5", "/fotos/" + medio).Pulsar("RadButton7");
+
+        Assert.Equal("remoto", File.ReadAllText(sitio.Ruta(carpeta + "/fotos/" + medio)));
     }
 
     [Fact]
@@ -138,6 +159,9 @@ public sealed class FtpTests : IDisposable
         Navegador navegador = Conectar("/GestorHtm/GestorImagen.aspx");
 
         navegador.Poner("TextBox6", "/Imagenes").Poner("RadTextBox5", "/fotos/leeme.txt").Pulsar("RadButton7");
+        Assert.EndsWith("La ruta elegida no tiene un archivo válido", navegador.Texto("TextBox1"));
+
+        navegador.Poner("TextBox6", "/Imagenes").Poner("RadTextBox5", "/fotos/a.jpg.txt").Pulsar("RadButton7");
         Assert.EndsWith("La ruta elegida no tiene un archivo válido", navegador.Texto("TextBox1"));
 
         navegador.Poner("TextBox6", "Marque la casilla").Poner("RadTextBox5", "/fotos/a.jpg").Pulsar("RadButton7");

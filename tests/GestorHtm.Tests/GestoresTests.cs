@@ -44,10 +44,13 @@ public class GestoresTests
         Navegador navegador = new Navegador(sitio, "/GestorHtm/GestorImagen.aspx")
             .Adjuntar("RadAsyncUpload1", "a.jpg", Encoding.ASCII.GetBytes("uno"))
             .Adjuntar("RadAsyncUpload1", "b.gif", Encoding.ASCII.GetBytes("dos"))
+            .Adjuntar("RadAsyncUpload1", "leeme.txt", Encoding.ASCII.GetBytes("nota"))
             .Pulsar("Button4");
 
         Assert.Equal("uno", File.ReadAllText(sitio.Ruta("Imagenes/a.jpg")));
         Assert.Equal("dos", File.ReadAllText(sitio.Ruta("Imagenes/b.gif")));
+        Assert.False(File.Exists(sitio.Ruta("Imagenes/leeme.txt")));
+        Assert.Contains("No se  podido subir el sonido leeme.txt", navegador.Texto("TextBox1"));
 
         navegador.Marcar("RadTreeView1", "/Imagenes/fotos").Adjuntar("RadAsyncUpload1", "c.png", Encoding.ASCII.GetBytes("tres")).Pulsar("Button4");
 
@@ -132,6 +135,23 @@ public class GestoresTests
         new Navegador(sitio, pagina).Marcar("RadTreeView1", "/" + carpeta + "/fotos/fotos").Poner("TextBox4", "viaje").Pulsar("RadButton3");
 
         Assert.True(File.Exists(sitio.Ruta(carpeta + "/fotos/viaje/" + medio)));
+    }
+
+    [Theory]
+    [MemberData(nameof(Paginas))]
+    public void RenamingAFileToAnotherTypeOrOntoAnotherFileKeepsIt(string pagina, string carpeta, string medio)
+    {
+        sitio.Crear(carpeta + "/" + medio, "uno");
+        sitio.Crear(carpeta + "/b" + Path.GetExtension(medio), "dos");
+
+        Navegador navegador = new Navegador(sitio, pagina).Marcar("RadTreeView1", "/" + carpeta + "/" + medio).Poner("TextBox4", "a.txt").Pulsar("RadButton3");
+        Assert.Contains("alert('Las extensiones permitidas son", navegador.Html);
+        Assert.False(File.Exists(sitio.Ruta(carpeta + "/a.txt")));
+
+        navegador.Marcar("RadTreeView1", "/" + carpeta + "/" + medio).Poner("TextBox4", "b" + Path.GetExtension(medio)).Pulsar("RadButton3");
+        Assert.EndsWith("No se podido renombrar " + medio + " a b" + Path.GetExtension(medio) + ".", navegador.Texto("TextBox1"));
+        Assert.Equal("uno", File.ReadAllText(sitio.Ruta(carpeta + "/" + medio)));
+        Assert.Equal("dos", File.ReadAllText(sitio.Ruta(carpeta + "/b" + Path.GetExtension(medio))));
     }
 
     [Fact]

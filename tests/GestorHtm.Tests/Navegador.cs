@@ -6,11 +6,12 @@ namespace GestorHtm.Tests;
 
 /// <summary>
 /// Opens a page and posts its form back as a browser does: hidden fields, text boxes, text areas, the
-/// checked boxes and radios, the clicked button and the chosen files; disabled fields are not sent.
+/// checked boxes and radios, the clicked button and the chosen files; disabled fields are not sent. Each keeps
+/// its own cookies, as a browser of its own.
 /// </summary>
 public sealed class Navegador
 {
-    private static readonly HttpClient Cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+    private readonly HttpClient Cliente = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
 
     private readonly string url;
     private List<KeyValuePair<string, string>> campos;
