@@ -170,13 +170,14 @@ namespace GestorHtm
                 }
                 else
                 {
-                    // Any path containing ".htm" is treated as a file, including a folder whose
+                    // Any path containing ".htm" in any letter case is treated as a file, including a folder whose
                     // name contains ".htm"; File.Delete on a folder path then fails and lands in
                     // the catch.
-                    if (Label7.Text.IndexOf(".htm") != -1 || Label7.Text.IndexOf(".html") != -1)
+                    if (Label7.Text.IndexOf(".htm", StringComparison.OrdinalIgnoreCase) != -1 || Label7.Text.IndexOf(".html", StringComparison.OrdinalIgnoreCase) != -1)
                     {
                         try
                         {
+                            if (!File.Exists(RutaDentroDePaginas(Label7.Text))) throw new FileNotFoundException();
                             File.Delete(RutaDentroDePaginas(Label7.Text));
                             TextBox1.Text = TextBox1.Text + "\n Se ha borrado correctamente la imagen " + Label7.Text + ".";
                         }
