@@ -98,7 +98,7 @@ public partial class Default : System.Web.UI.Page
             //Seleccion de la media
             if (id == 1)
             {
-                if (IsSupportedFileType(file))
+                if (IsSupportedVideoType(file))
                 {
                     RadTreeNode node = new RadTreeNode();
                     node.Text = System.IO.Path.GetFileName(file);
@@ -112,7 +112,7 @@ public partial class Default : System.Web.UI.Page
             {
                 if (id == 2)
                 {
-                    if (IsSupportedFileType2(file))
+                    if (IsSupportedImageType(file))
                     {
                         RadTreeNode node = new RadTreeNode();
                         node.Text = System.IO.Path.GetFileName(file);
@@ -127,7 +127,7 @@ public partial class Default : System.Web.UI.Page
                 {
                     if (id == 3)
                     {
-                        if (IsSupportedFileType3(file))
+                        if (IsSupportedSoundType(file))
                         {
                             RadTreeNode node = new RadTreeNode();
                             node.Text = System.IO.Path.GetFileName(file);
@@ -160,19 +160,19 @@ public partial class Default : System.Web.UI.Page
         }
     }
 
-    private bool IsSupportedFileType3(string file)
+    private bool IsSupportedSoundType(string file)
     {
         string patt = @"(\.mp3|\.ac3|\.wma|\.ogg)$";
         return Regex.IsMatch(file, patt, RegexOptions.IgnoreCase);
     }
 
-    private bool IsSupportedFileType2(string file)
+    private bool IsSupportedImageType(string file)
     {
         string patt = @"(\.jpeg|\.jpg|\.jpg|\.bmp|\.gif)$";
         return Regex.IsMatch(file, patt, RegexOptions.IgnoreCase);
     }
 
-    private bool IsSupportedFileType(string file)
+    private bool IsSupportedVideoType(string file)
     {
         string patt = @"(\.mp4|\.wna|\.avi|\.m4v)$";
         return Regex.IsMatch(file, patt, RegexOptions.IgnoreCase);
@@ -216,7 +216,7 @@ public partial class Default : System.Web.UI.Page
 
         if (RadioButton7.Checked)
         {
-            string ruta = Server.MapPath("~/HTMTemp ");           
+            string ruta = Server.MapPath("~/HTMTemp");           
 
             if (RadAsyncUpload1.UploadedFiles.Count > 0)
             {
@@ -226,8 +226,6 @@ public partial class Default : System.Web.UI.Page
                     {
 
                         archivo.SaveAs(Path.Combine(ruta, archivo.GetName()), true);
-
-                        string archivosubido = Path.Combine(ruta, archivo.GetName());
 
                         if (convertirInforme(Server.MapPath("~/HTMTemp"), archivo.GetNameWithoutExtension(), archivo.GetExtension()))
                         {
@@ -277,7 +275,7 @@ public partial class Default : System.Web.UI.Page
         else
         {
 
-            string ruta = Server.MapPath("~/HTMTemp ");
+            string ruta = Server.MapPath("~/HTMTemp");
 
             if (RadAsyncUpload1.UploadedFiles.Count > 0)
             {
@@ -315,9 +313,9 @@ public partial class Default : System.Web.UI.Page
 
                         Label2.Text = archivo.GetName();
 
-                        int xx = archivo.GetName().Length - 4;
+                        int largoSinExtension = archivo.GetName().Length - archivo.GetExtension().Length;
 
-                        Label3.Text = archivo.GetName().Substring(0, xx);
+                        Label3.Text = archivo.GetName().Substring(0, largoSinExtension);
 
                         try
                         {
@@ -545,7 +543,7 @@ public partial class Default : System.Web.UI.Page
         string[] files = System.IO.Directory.GetFiles(ruta);
         foreach (string file in files)
         {
-            if (IsSupportedFileType2(file))
+            if (IsSupportedImageType(file))
             {
                 File.Delete(file);
             }
@@ -570,9 +568,9 @@ public partial class Default : System.Web.UI.Page
         string[] files = System.IO.Directory.GetFiles(ruta);
         foreach (string file in files)
         {
-            if (IsSupportedFileType2(file))
+            if (IsSupportedImageType(file))
             {
-                RadEditor1.Content = RadEditor1.Content + file.ToString();
+                RadEditor1.Content = RadEditor1.Content + file;
 
                 int inicio = file.LastIndexOf(Path.DirectorySeparatorChar);
 
