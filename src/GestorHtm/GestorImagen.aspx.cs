@@ -514,15 +514,14 @@ namespace GestorHtm
             {
                 if (IsSupportedFileType(Label13.Text))
                 {
-                    int libre = Label13.Text.LastIndexOf("/");
-                    string ruta = Label13.Text.Substring(0, libre+1);
-                    string nomlt=Label13.Text.Substring(libre+1);
+                    int ultimaBarra = Label13.Text.LastIndexOf("/");
+                    string nombreArchivo=Label13.Text.Substring(ultimaBarra+1);
 
                     if (this.RadioButton3.Checked)
                     {
                         try
                         {
-                            TextBox1.Text = TextBox1.Text + "\n" + Server.MapPath("~") + direccionNodo() +"/"+ nomlt;
+                            TextBox1.Text = TextBox1.Text + "\n" + Server.MapPath("~") + direccionNodo() +"/"+ nombreArchivo;
                             if (!IsSupportedFileType(RadTextBox6.Text)) throw new UnauthorizedAccessException();
                             string url = "ftp://" + Ser + Label13.Text;
                             
@@ -532,7 +531,7 @@ namespace GestorHtm
                                 return;
                             }
 
-                            FtpWebRequest request = (FtpWebRequest)WebRequest.Create(new Uri("ftp://" + Ser + Label13.Text));
+                            FtpWebRequest request = (FtpWebRequest)WebRequest.Create(u);
                             request.Credentials = new NetworkCredential(Usr, Ctr);
                             request.KeepAlive = false;
                             request.Method = WebRequestMethods.Ftp.DownloadFile;
@@ -546,23 +545,23 @@ namespace GestorHtm
                             {
                                 int Length = 2048;
                                 Byte[] buffer = new Byte[Length];
-                                int antes = responseStream.Read(buffer, 0, Length);
-                                while (antes > 0)
+                                int leidos = responseStream.Read(buffer, 0, Length);
+                                while (leidos > 0)
                                 {
 
-                                    writeStream.Write(buffer, 0, antes);
-                                    antes = responseStream.Read(buffer, 0, Length);
+                                    writeStream.Write(buffer, 0, leidos);
+                                    leidos = responseStream.Read(buffer, 0, Length);
                                 }
                                 writeStream.Close();
                                 response.Close();
                             }
                             RadTreeView1.Nodes.Clear();
                             PopulateTreeViewFromDirectory(RadTreeView1.Nodes, Server.MapPath("~/Imagenes"), "/Imagenes");
-                            TextBox1.Text = TextBox1.Text +"\n Se descargado correctamente el sonido "+ nomlt + " al servidor en la carpeta " + direccionNodo()+ "  y se ha renombrando a"+ RadTextBox6.Text + ".";
+                            TextBox1.Text = TextBox1.Text +"\n Se descargado correctamente el sonido "+ nombreArchivo + " al servidor en la carpeta " + direccionNodo()+ "  y se ha renombrando a"+ RadTextBox6.Text + ".";
                         }
                         catch
                         {
-                            TextBox1.Text = TextBox1.Text+"\n No se  podido subir el sonido " + nomlt + " al servidor en la carpeta " + direccionNodo() + ".";
+                            TextBox1.Text = TextBox1.Text+"\n No se  podido subir el sonido " + nombreArchivo + " al servidor en la carpeta " + direccionNodo() + ".";
                         }
                     }
                     else
@@ -570,7 +569,7 @@ namespace GestorHtm
                         
                         try
                         {
-                            TextBox1.Text = TextBox1.Text + "\n"+ Server.MapPath("~") + direccionNodo() + "/" + nomlt;
+                            TextBox1.Text = TextBox1.Text + "\n"+ Server.MapPath("~") + direccionNodo() + "/" + nombreArchivo;
 
                             string url = "ftp://" + Ser + Label13.Text;
                             
@@ -580,7 +579,7 @@ namespace GestorHtm
                                 return;
                             }
 
-                            FtpWebRequest request = (FtpWebRequest)WebRequest.Create(new Uri("ftp://" + Ser + Label13.Text));
+                            FtpWebRequest request = (FtpWebRequest)WebRequest.Create(u);
                             request.Credentials = new NetworkCredential(Usr, Ctr);
                             request.KeepAlive = false;
                             request.Method = WebRequestMethods.Ftp.DownloadFile;
@@ -590,27 +589,27 @@ namespace GestorHtm
 
                             using (FtpWebResponse response = (FtpWebResponse)request.GetResponse())
                             using (Stream responseStream = response.GetResponseStream())
-                            using (FileStream writeStream = new FileStream(RutaEnImagenes(direccionNodo() + "/" + nomlt), FileMode.Create))
+                            using (FileStream writeStream = new FileStream(RutaEnImagenes(direccionNodo() + "/" + nombreArchivo), FileMode.Create))
                             {
                                 int Length = 2048;
                                 Byte[] buffer = new Byte[Length];
-                                int antes = responseStream.Read(buffer, 0, Length);
-                                while (antes > 0)
+                                int leidos = responseStream.Read(buffer, 0, Length);
+                                while (leidos > 0)
                                 {
 
-                                    writeStream.Write(buffer, 0, antes);
-                                    antes = responseStream.Read(buffer, 0, Length);
+                                    writeStream.Write(buffer, 0, leidos);
+                                    leidos = responseStream.Read(buffer, 0, Length);
                                 }
                                 writeStream.Close();
                                 response.Close();
                             }
                             RadTreeView1.Nodes.Clear();
                             PopulateTreeViewFromDirectory(RadTreeView1.Nodes, Server.MapPath("~/Imagenes"), "/Imagenes");
-                            TextBox1.Text = TextBox1.Text +"\n Se descargado correctamente el sonido "+ nomlt + " al servidor en la carpeta " + direccionNodo() + ".";
+                            TextBox1.Text = TextBox1.Text +"\n Se descargado correctamente el sonido "+ nombreArchivo + " al servidor en la carpeta " + direccionNodo() + ".";
                         }
                         catch
                         {
-                            TextBox1.Text = TextBox1.Text+"\n No se  podido subir el sonido " + nomlt + " al servidor en la carpeta " + direccionNodo() + ".";
+                            TextBox1.Text = TextBox1.Text+"\n No se  podido subir el sonido " + nombreArchivo + " al servidor en la carpeta " + direccionNodo() + ".";
                         }
                     }
                 }

@@ -367,12 +367,12 @@ public class GestorSonidos : System.Web.UI.Page
         {
             try
             {
-                string dirrecionsinNombre = direccionNodo().Substring(0, direccionNodo().LastIndexOf(NombreNodo()));
+                string direccionSinNombre = direccionNodo().Substring(0, direccionNodo().LastIndexOf(NombreNodo()));
                 if (NombreNodo().IndexOf(".ogg") != -1 || NombreNodo().IndexOf(".mp3") != -1 || NombreNodo().IndexOf(".wma") != -1 || NombreNodo().IndexOf(".ac3") != -1)
                 {
                     if (IsSupportedFileType(TextBox4.Text))
                     {
-                        System.IO.File.Move(Server.MapPath("~/") + direccionNodo(), RutaDentroDeSonidos(Server.MapPath("~/") + dirrecionsinNombre + TextBox4.Text));
+                        System.IO.File.Move(Server.MapPath("~/") + direccionNodo(), RutaDentroDeSonidos(Server.MapPath("~/") + direccionSinNombre + TextBox4.Text));
                         TextBox1.Text = TextBox1.Text + "\nSe ha renombrado el sonido " + NombreNodo() + " a " + TextBox4.Text;
                     }
                     else
@@ -384,7 +384,7 @@ public class GestorSonidos : System.Web.UI.Page
                 {
                     if (TextBox4.Text.IndexOf(".") == -1)
                     {
-                        System.IO.Directory.Move(Server.MapPath("~/") + direccionNodo(), RutaDentroDeSonidos(Server.MapPath("~/") + dirrecionsinNombre + TextBox4.Text));
+                        System.IO.Directory.Move(Server.MapPath("~/") + direccionNodo(), RutaDentroDeSonidos(Server.MapPath("~/") + direccionSinNombre + TextBox4.Text));
                         TextBox1.Text = TextBox1.Text + "\nSe ha renombrado la carpeta " + NombreNodo() + " a " + TextBox4.Text;
                     }
                     else
@@ -554,8 +554,7 @@ public class GestorSonidos : System.Web.UI.Page
              if (IsSupportedFileType(Label13.Text))
              {
                  int indice =Label13.Text.LastIndexOf("/");
-                 String direccion = Label13.Text.Substring(0, ((int)indice+1));
-                 String file = Label13.Text.Substring(((int)indice + 1));
+                 String file = Label13.Text.Substring(indice + 1);
                  if (RadioButton3.Checked)
                  {
                      try
@@ -566,7 +565,7 @@ public class GestorSonidos : System.Web.UI.Page
                          Uri uri = new Uri(ftpfullpath);
                          if (uri.Scheme != Uri.UriSchemeFtp)
                              return;
-                         System.Net.FtpWebRequest ftp = (System.Net.FtpWebRequest)System.Net.WebRequest.Create(new Uri("ftp://"+Ser+Label13.Text));
+                         System.Net.FtpWebRequest ftp = (System.Net.FtpWebRequest)System.Net.WebRequest.Create(uri);
                          ftp.Credentials = new System.Net.NetworkCredential(Usr, Ctr);
                          ftp.KeepAlive = false;
                          ftp.Method = System.Net.WebRequestMethods.Ftp.DownloadFile;
@@ -604,7 +603,7 @@ public class GestorSonidos : System.Web.UI.Page
                         Uri uri = new Uri(ftpfullpath);
                         if (uri.Scheme != Uri.UriSchemeFtp)
                             return;
-                        System.Net.FtpWebRequest ftp = (System.Net.FtpWebRequest)System.Net.WebRequest.Create(new Uri("ftp://" + Ser + Label13.Text));
+                        System.Net.FtpWebRequest ftp = (System.Net.FtpWebRequest)System.Net.WebRequest.Create(uri);
                         ftp.Credentials = new System.Net.NetworkCredential(Usr, Ctr);
                         ftp.KeepAlive = false;
                         ftp.Method = System.Net.WebRequestMethods.Ftp.DownloadFile;

@@ -63,7 +63,7 @@ namespace GestorHtm
             foreach (String strfile in Directory.GetFiles(_path))
             {
 
-                if (IsSupportedFileType(@strfile))
+                if (IsSupportedFileType(strfile))
                 {
                     RadTreeNode nodfile = new RadTreeNode();
 
@@ -82,8 +82,8 @@ namespace GestorHtm
         private bool IsSupportedFileType(string file)
         {
             // Add or remove extensions for the types of files that you want to show in the TreeView.
-            string patronflv = @"(\.mp4|\.wna|\.avi|\.m4v)$";
-            return Regex.IsMatch(@file, patronflv, RegexOptions.IgnoreCase);
+            string patron = @"(\.mp4|\.wna|\.avi|\.m4v)$";
+            return Regex.IsMatch(file, patron, RegexOptions.IgnoreCase);
         }
 
 
@@ -421,17 +421,17 @@ namespace GestorHtm
                 FtpWebRequest request = (FtpWebRequest)WebRequest.Create("ftp://" + Ser);
                 request.Method = "NLST";
                 request.Credentials = new NetworkCredential(Usr, Ctr);
-                FtpWebResponse req = (FtpWebResponse)request.GetResponse();
-                Stream tamflujo = req.GetResponseStream();
-                StreamReader redflujo = new StreamReader(tamflujo);
-                string linea = redflujo.ReadLine();
+                FtpWebResponse response = (FtpWebResponse)request.GetResponse();
+                Stream responseStream = response.GetResponseStream();
+                StreamReader reader = new StreamReader(responseStream);
+                string linea = reader.ReadLine();
                 ArrayList ArrayFTP = new ArrayList();
                 while (linea != null)
                 {
                     ArrayFTP.Add(linea);
-                    linea = redflujo.ReadLine();
+                    linea = reader.ReadLine();
                 }
-                req.Close();
+                response.Close();
 
 
                 CargartreeviewFTP(RadTreeView2.Nodes, ArrayFTP, Ser, Ser.Length);
@@ -465,7 +465,7 @@ namespace GestorHtm
             {
                 foreach (string linea in _path)
                 {
-                    if (IsSupportedFileType(@linea))
+                    if (IsSupportedFileType(linea))
                     {
                         RadTreeNode nodfile = new RadTreeNode();
 
@@ -513,17 +513,17 @@ namespace GestorHtm
                 FtpWebRequest request = (FtpWebRequest)WebRequest.Create("ftp://" + path);
                 request.Method = "NLST";
                 request.Credentials = new NetworkCredential(Usr, Ctr);
-                FtpWebResponse req = (FtpWebResponse)request.GetResponse();
-                Stream tamflujo = req.GetResponseStream();
-                StreamReader redflujo = new StreamReader(tamflujo);
-                string linea = redflujo.ReadLine();
+                FtpWebResponse response = (FtpWebResponse)request.GetResponse();
+                Stream responseStream = response.GetResponseStream();
+                StreamReader reader = new StreamReader(responseStream);
+                string linea = reader.ReadLine();
                 ArrayList ArrayFTP = new ArrayList();
                 while (linea != null)
                 {
                     ArrayFTP.Add(linea);
-                    linea = redflujo.ReadLine();
+                    linea = reader.ReadLine();
                 }
-                req.Close();
+                response.Close();
 
 
 
@@ -593,13 +593,12 @@ namespace GestorHtm
                 if (IsSupportedFileType(Label13.Text))
                 {
                     int ultimobarra = Label13.Text.LastIndexOf("/");
-                    string carpeta = Label13.Text.Substring(0, ultimobarra + 1);
-                    string arhivo = Label13.Text.Substring(ultimobarra + 1);
+                    string nombreArchivo = Label13.Text.Substring(ultimobarra + 1);
                     if (RadioButton3.Checked == true)
                     {
                         try
                         {
-                            TextBox1.Text = TextBox1.Text + "\n" + Server.MapPath("~") + direccionNodo() + "/" + arhivo;
+                            TextBox1.Text = TextBox1.Text + "\n" + Server.MapPath("~") + direccionNodo() + "/" + nombreArchivo;
                             if (!IsSupportedFileType(RadTextBox6.Text) || !RutaDentroDeVideos(Server.MapPath("~") + direccionNodo() + "/" + RadTextBox6.Text))
                             {
                                 throw new UnauthorizedAccessException();
@@ -613,7 +612,7 @@ namespace GestorHtm
                             }
                             FtpWebRequest reqFTP;
                             // Create FtpWebRequest object 
-                            reqFTP = (FtpWebRequest)FtpWebRequest.Create(new Uri("ftp://" + Ser + Label13.Text));
+                            reqFTP = (FtpWebRequest)FtpWebRequest.Create(uri);
 
                             // Set Credintials
                             reqFTP.Credentials = new NetworkCredential(Usr, Ctr);
@@ -638,8 +637,8 @@ namespace GestorHtm
                             reqFTP.UsePassive = false;
                             // Retrieve the response from the FTP request and catch the stream
                             // containing the response into a responseReader.
-                            using (FtpWebResponse reqWEB = (FtpWebResponse)reqFTP.GetResponse())
-                            using (Stream InputStream = reqWEB.GetResponseStream())
+                            using (FtpWebResponse response = (FtpWebResponse)reqFTP.GetResponse())
+                            using (Stream InputStream = response.GetResponseStream())
                             using (FileStream OutputStream = new FileStream(Server.MapPath("~") + direccionNodo() + "/" + RadTextBox6.Text, FileMode.Create))
                             {
                                 int readCount;
@@ -653,19 +652,19 @@ namespace GestorHtm
                                     readCount = InputStream.Read(buffer, 0, bufferSize);
                                 }
                                 OutputStream.Close();
-                                reqWEB.Close();
+                                response.Close();
                             }
 
                             RadTreeView1.Nodes.Clear();
                             PopulateTreeViewFromDirectory(RadTreeView1.Nodes, Server.MapPath("~/Videos"), "/Videos");
 
-                            TextBox1.Text = TextBox1.Text + "\n Se descargado correctamente el video " + arhivo + " al servidor en la carpeta " + direccionNodo() + "  y se ha renombrando a" + RadTextBox6.Text + ".";
+                            TextBox1.Text = TextBox1.Text + "\n Se descargado correctamente el video " + nombreArchivo + " al servidor en la carpeta " + direccionNodo() + "  y se ha renombrando a" + RadTextBox6.Text + ".";
 
 
                         }
                         catch
                         {
-                            TextBox1.Text = TextBox1.Text + "\n No se  podido subir el video " + arhivo + " al servidor en la carpeta " + direccionNodo() + ".";
+                            TextBox1.Text = TextBox1.Text + "\n No se  podido subir el video " + nombreArchivo + " al servidor en la carpeta " + direccionNodo() + ".";
                         }
                     }
                     else
@@ -674,8 +673,8 @@ namespace GestorHtm
 
                         try
                         {
-                            TextBox1.Text = TextBox1.Text + "\n" + Server.MapPath("~") + direccionNodo() + "/" + arhivo;
-                            if (!RutaDentroDeVideos(Server.MapPath("~") + direccionNodo() + "/" + arhivo))
+                            TextBox1.Text = TextBox1.Text + "\n" + Server.MapPath("~") + direccionNodo() + "/" + nombreArchivo;
+                            if (!RutaDentroDeVideos(Server.MapPath("~") + direccionNodo() + "/" + nombreArchivo))
                             {
                                 throw new UnauthorizedAccessException();
                             }
@@ -688,7 +687,7 @@ namespace GestorHtm
                             FtpWebRequest reqFTP;
 
                             // Create FtpWebRequest object 
-                            reqFTP = (FtpWebRequest)FtpWebRequest.Create(new Uri("ftp://" + Ser + Label13.Text));
+                            reqFTP = (FtpWebRequest)FtpWebRequest.Create(uri);
 
                             // Set Credintials
                             reqFTP.Credentials = new NetworkCredential(Usr, Ctr);
@@ -713,9 +712,9 @@ namespace GestorHtm
                             reqFTP.UsePassive = false;
                             // Retrieve the response from the FTP request and catch the stream
                             // containing the response into a responseReader.
-                            using (FtpWebResponse reqWEB = (FtpWebResponse)reqFTP.GetResponse())
-                            using (Stream InputStream = reqWEB.GetResponseStream())
-                            using (FileStream OutputStream = new FileStream(Server.MapPath("~") + direccionNodo() + "/" + arhivo, FileMode.Create))
+                            using (FtpWebResponse response = (FtpWebResponse)reqFTP.GetResponse())
+                            using (Stream InputStream = response.GetResponseStream())
+                            using (FileStream OutputStream = new FileStream(Server.MapPath("~") + direccionNodo() + "/" + nombreArchivo, FileMode.Create))
                             {
                                 int readCount;
 
@@ -728,19 +727,19 @@ namespace GestorHtm
                                     readCount = InputStream.Read(buffer, 0, bufferSize);
                                 }
                                 OutputStream.Close();
-                                reqWEB.Close();
+                                response.Close();
                             }
 
                             RadTreeView1.Nodes.Clear();
                             PopulateTreeViewFromDirectory(RadTreeView1.Nodes, Server.MapPath("~/Videos"), "/Videos");
 
-                            TextBox1.Text = TextBox1.Text + "\n Se descargado correctamente el video " + arhivo + " al servidor en la carpeta " + direccionNodo() + ".";
+                            TextBox1.Text = TextBox1.Text + "\n Se descargado correctamente el video " + nombreArchivo + " al servidor en la carpeta " + direccionNodo() + ".";
 
 
                         }
                         catch
                         {
-                            TextBox1.Text = TextBox1.Text + "\n No se  podido subir el video " + arhivo + " al servidor en la carpeta " + direccionNodo() + ".";
+                            TextBox1.Text = TextBox1.Text + "\n No se  podido subir el video " + nombreArchivo + " al servidor en la carpeta " + direccionNodo() + ".";
                         }
                     }
                 }
