@@ -552,8 +552,6 @@ namespace GestorHtm
                                     writeStream.Write(buffer, 0, leidos);
                                     leidos = responseStream.Read(buffer, 0, Length);
                                 }
-                                writeStream.Close();
-                                response.Close();
                             }
                             RadTreeView1.Nodes.Clear();
                             PopulateTreeViewFromDirectory(RadTreeView1.Nodes, Server.MapPath("~/Imagenes"), "/Imagenes");
@@ -600,8 +598,6 @@ namespace GestorHtm
                                     writeStream.Write(buffer, 0, leidos);
                                     leidos = responseStream.Read(buffer, 0, Length);
                                 }
-                                writeStream.Close();
-                                response.Close();
                             }
                             RadTreeView1.Nodes.Clear();
                             PopulateTreeViewFromDirectory(RadTreeView1.Nodes, Server.MapPath("~/Imagenes"), "/Imagenes");

@@ -584,8 +584,6 @@ public class GestorSonidos : System.Web.UI.Page
                                  fs.Write(buffer, 0, read_byte_count);
                                  read_byte_count = responseStream.Read(buffer, 0, buffer_size);
                              }
-                             fs.Close();
-                             response.Close();
                          }
                          RadTreeView1.Nodes.Clear();
                          PopulateTreeViewFromDirectory(RadTreeView1.Nodes, Server.MapPath("~/Sonidos"), "/Sonidos");
@@ -622,8 +620,6 @@ public class GestorSonidos : System.Web.UI.Page
                                 fs.Write(buffer, 0, read_byte_count);
                                 read_byte_count = responseStream.Read(buffer, 0, buffer_size);
                             }
-                            fs.Close();
-                            response.Close();
                         }
                         RadTreeView1.Nodes.Clear();
                         PopulateTreeViewFromDirectory(RadTreeView1.Nodes,Server.MapPath("~/Sonidos"), "/Sonidos");

@@ -651,8 +651,6 @@ namespace GestorHtm
                                     OutputStream.Write(buffer, 0, readCount);
                                     readCount = InputStream.Read(buffer, 0, bufferSize);
                                 }
-                                OutputStream.Close();
-                                response.Close();
                             }
 
                             RadTreeView1.Nodes.Clear();
@@ -726,8 +724,6 @@ namespace GestorHtm
                                     OutputStream.Write(buffer, 0, readCount);
                                     readCount = InputStream.Read(buffer, 0, bufferSize);
                                 }
-                                OutputStream.Close();
-                                response.Close();
                             }
 
                             RadTreeView1.Nodes.Clear();
